@@ -12,6 +12,10 @@ namespace sytavel.ProcessBridge
     {
         private readonly int errorCode;
 
+        internal ProcessException(string message) : this(message, 0)
+        {
+        }
+
         /// <summary>
         /// The error code reported by the process is kept next to the message.
         /// </summary>

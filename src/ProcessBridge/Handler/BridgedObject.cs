@@ -91,7 +91,7 @@ namespace sytavel.ProcessBridge.Handler
             ThrowIfExceptional(lastTask);
             // If the earlier call failed, this task fails with that error instead of returning its
             // own result.
-            return result.Result;
+            return result.GetAwaiter().GetResult();
           });
         }
       }
@@ -114,7 +114,9 @@ namespace sytavel.ProcessBridge.Handler
     {
       if (lastAsyncTask != null)
       {
-        lastAsyncTask.Wait();
+        // GetResult rethrows the original exception of a failed call instead of an
+        // AggregateException.
+        lastAsyncTask.GetAwaiter().GetResult();
       }
     }
 

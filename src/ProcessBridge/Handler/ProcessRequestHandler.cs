@@ -39,7 +39,6 @@ namespace sytavel.ProcessBridge.Handler
       info.RedirectStandardOutput = true;
       info.RedirectStandardInput = true;
       info.StandardOutputEncoding = Encoding.UTF8;
-      info.StandardErrorEncoding = Encoding.UTF8;
       info.WorkingDirectory = ProcessConfig.BaseDirectory;
 
       TextWriter processConsole = ProcessConfig.ProcessConsole;
@@ -48,6 +47,7 @@ namespace sytavel.ProcessBridge.Handler
         // Standard error is read only when a console is configured. A background thread drains it
         // so the child cannot block on a full stderr pipe.
         info.RedirectStandardError = true;
+        info.StandardErrorEncoding = Encoding.UTF8;
         processConsole.WriteLine(info.FileName + " " + info.Arguments);
       }
 
