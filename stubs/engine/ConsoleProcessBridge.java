@@ -30,6 +30,8 @@ import java.util.UUID;
 import java.util.WeakHashMap;
 import java.util.concurrent.BlockingQueue;
 import java.util.concurrent.LinkedBlockingQueue;
+import java.util.logging.Level;
+import java.util.logging.Logger;
 
 public class ConsoleProcessBridge
 {
@@ -43,12 +45,16 @@ public class ConsoleProcessBridge
     private static int lastId;
     private static Writer out;
 
+    // PDFBox's notes on the fonts it substitutes would fill the console.
+    private static final Logger PDFBOX_LOG = Logger.getLogger( "org.apache.pdfbox" );
+
     public static void main( String[] args ) throws Exception
     {
         plugins = args.length > 1 ? args[1] : "";
         out = new OutputStreamWriter( new FileOutputStream( FileDescriptor.out ), StandardCharsets.UTF_8 );
         // stdout carries JSON-RPC alone, so the engine's console goes to stderr.
         System.setOut( System.err );
+        PDFBOX_LOG.setLevel( Level.SEVERE );
         Thread worker = new Thread( () -> {
             while( true )
             {

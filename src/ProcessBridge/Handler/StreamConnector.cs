@@ -32,11 +32,22 @@ namespace sytavel.ProcessBridge.Handler
     /// </summary>
     public bool IsDisposed => isDisposeCalled || !output.BaseStream.CanWrite;
 
+    /// <summary>
+    /// The owner and the reader thread both dispose, so only the first call closes. Standard input
+    /// goes first: the process then ends, and a read still waiting on its output returns.
+    /// </summary>
     public void Dispose()
     {
-      isDisposeCalled = true;
+      lock (output)
+      {
+        if (isDisposeCalled)
+        {
+          return;
+        }
+        isDisposeCalled = true;
+        output.Dispose();
+      }
       input.Dispose();
-      output.Dispose();
     }
 
     public void Send(JsonRpcPacket request)
