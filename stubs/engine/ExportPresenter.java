@@ -93,9 +93,12 @@ public abstract class ExportPresenter extends BasePresenter
                 {
                     if( backgroundColor != null )
                     {
+                        // The pages drawn on it keep the default colours.
+                        content.saveGraphicsState();
                         content.setNonStrokingColor( new Color( backgroundColor, true ) );
                         content.addRect( 0, 0, margins[0], margins[1] );
                         content.fill();
+                        content.restoreGraphicsState();
                     }
                     float x = margins[2];
                     for( int document : sides )
