@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading.Tasks;
 using sytavel.Config;
 using sytavel.Pdfc;
 using sytavel.Pdfc.Config;
@@ -47,24 +48,24 @@ namespace sytavel.Tests
         }
 
         [Fact]
-        public void TemporaryPropertiesFromDictionary()
+        public async Task TemporaryPropertiesFromDictionary()
         {
             Configuration configuration = ConfigurationManager.Instance.SetTemporaryProperties(new Dictionary<string, string> { { "a", "1" } });
             configuration["b"] = "2";
             Assert.Equal("1", configuration["a"]);
             Assert.Null(configuration["c"]);
-            Assert.Equal(new Dictionary<string, string> { { "a", "1" }, { "b", "2" } }, configuration.GetProperties().Result);
+            Assert.Equal(new Dictionary<string, string> { { "a", "1" }, { "b", "2" } }, await configuration.GetProperties());
             Assert.Equal("Temporary", configuration.ToString());
         }
 
         [Fact]
-        public void TemporaryPropertiesFromFileUri()
+        public async Task TemporaryPropertiesFromFileUri()
         {
             string file = Path.Combine(TestData.NewFolder(), "settings.properties");
             File.WriteAllText(file, "# settings\nname = value one\nother=2\n");
             Configuration configuration = ConfigurationManager.Instance.SetTemporaryPropertiesFromUri(new Uri(file));
             Assert.Equal("value one", configuration["name"]);
-            Assert.Equal(2, configuration.GetProperties().Result.Count);
+            Assert.Equal(2, (await configuration.GetProperties()).Count);
         }
 
         [Fact]
