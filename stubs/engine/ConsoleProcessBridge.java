@@ -164,9 +164,13 @@ public class ConsoleProcessBridge
 
     private static Object toJava( Class<?> type, JsonElement value )
     {
-        if( value.isJsonNull() || JsonElement.class.isAssignableFrom( type ) )
+        if( value.isJsonNull() )
         {
-            return value.isJsonNull() ? null : value;
+            return null;
+        }
+        if( JsonElement.class.isAssignableFrom( type ) )
+        {
+            return value;
         }
         if( value.isJsonObject() && value.getAsJsonObject().has( "uuid" ) )
         {
