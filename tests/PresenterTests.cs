@@ -57,7 +57,7 @@ namespace sytavel.Tests
         [Fact]
         public void DifferencesPdfInFolder()
         {
-            string folder = TestData.NewFolder();
+            string folder = Path.Combine(TestData.NewFolder(), "new", "folder");
             DifferencesPDFPresenter presenter = new DifferencesPDFPresenter(folder);
             presenter.SetPaintSides(ExportPresenter.PAINT_RIGHT);
             presenter.SetPrintRange(2, 2);

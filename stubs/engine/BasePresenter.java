@@ -36,10 +36,15 @@ public abstract class BasePresenter
     }
 
     /**
-     * The target file, or in a target folder a file named after the two documents.
+     * The target file, or in a target folder, created when missing, a file named after the two
+     * documents.
      */
     static File output( String target, boolean isFolder, ResultModel result, String suffix )
     {
+        if( isFolder )
+        {
+            new File( target ).mkdirs();
+        }
         return isFolder ? new File( target, baseName( result.firstName ) + "-" + baseName( result.secondName ) + suffix ) : new File( target );
     }
 
