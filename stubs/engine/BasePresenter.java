@@ -41,11 +41,12 @@ public abstract class BasePresenter
      */
     static File output( String target, boolean isFolder, ResultModel result, String suffix )
     {
-        if( isFolder )
+        if( !isFolder )
         {
-            new File( target ).mkdirs();
+            return new File( target );
         }
-        return isFolder ? new File( target, baseName( result.firstName ) + "-" + baseName( result.secondName ) + suffix ) : new File( target );
+        new File( target ).mkdirs();
+        return new File( target, baseName( result.firstName ) + "-" + baseName( result.secondName ) + suffix );
     }
 
     private static String baseName( String name )
