@@ -16,6 +16,17 @@ namespace sytavel.Tests
 {
     public class BridgeTests
     {
+        /// <summary>
+        /// Narrows the value type of the key n alone.
+        /// </summary>
+        private class NumberKeyResolver : JsonTypeResolver
+        {
+            protected internal override Type GetMapValueType(object key, Type valueGenericType)
+            {
+                return "n".Equals(key) ? typeof(int) : valueGenericType;
+            }
+        }
+
         [Fact]
         public void EngineStartsAndPassesTheVersionCheck()
         {
@@ -92,8 +103,8 @@ namespace sytavel.Tests
         [Fact]
         public void RequestsAreWrittenForTheEngine()
         {
-            string json = new JsonConvert().ToJson(new JsonRpcRequest("A.b", true, 1, "q\"\\\n\u0001", null, new List<string> { "x" }, new Dictionary<string, string> { { "k", "v" } }));
-            Assert.Matches("^\\{\"jsonrpc\":\"2.0\",\"method\":\"A.b\",\"params\":\\[True,1,\"q\\\\\"\\\\\\\\\\\\n\\\\u0001\",null,\\[\"x\"\\],\\{\"k\":\"v\"\\}\\],\"id\":\\d+\\}$", json);
+            string json = new JsonConvert().ToJson(new JsonRpcRequest("A.b", true, 1, 1.5m, "q\"\\\n\u0001", null, new List<string> { "x" }, new Dictionary<string, string> { { "k", "v" } }));
+            Assert.Matches("^\\{\"jsonrpc\":\"2.0\",\"method\":\"A.b\",\"params\":\\[true,1,1\\.5,\"q\\\\\"\\\\\\\\\\\\n\\\\u0001\",null,\\[\"x\"\\],\\{\"k\":\"v\"\\}\\],\"id\":\\d+\\}$", json);
         }
 
         [Fact]
@@ -104,6 +115,7 @@ namespace sytavel.Tests
             Assert.Equal(new List<int> { 1, -2 }, convert.FromJson<List<int>>("[1, -2]"));
             Assert.Equal(new sbyte[] { -1, 127 }, convert.FromJson<sbyte[]>("[-1,127]"));
             Assert.Equal("v", convert.FromJson<IDictionary<string, string>>("{\"k\":\"v\"}")["k"]);
+            Assert.Equal(new Dictionary<string, object> { { "n", 5 }, { "s", "x" } }, convert.FromJson<IDictionary<string, object>>("{\"n\":\"5\",\"s\":\"x\"}", new NumberKeyResolver()));
             Diff diff = convert.FromJson<Diff>("{\"bounds\":\"1;2;3;4\",\"page\":\"2\",\"type\":\"Add\"}");
             Assert.Equal(Tuple.Create(1, 2, 3, 4), diff.Bounds);
             Assert.Equal(2, diff.Page);

@@ -91,6 +91,10 @@ namespace sytavel.Tests
             string file = Path.Combine(TestData.NewFolder(), "stream.pdf");
             File.WriteAllBytes(file, stream.ToArray());
             Assert.Contains("A new office opens in May.", TestData.PdfText(file));
+            PDFComparer comparer = new PDFComparer();
+            comparer.AddPresenter(new DifferencesPDFPresenter(new MemoryStream(new byte[0], false)));
+            comparer.Compare(TestData.File("first.pdf"), TestData.File("second.pdf")).Dispose();
+            Assert.Contains("does not support writing", Assert.Single(comparer.GetPresenterExceptions()).GetMessage);
         }
 
         [Fact]

@@ -12,6 +12,7 @@ import com.google.gson.stream.JsonReader;
 import com.google.gson.stream.JsonToken;
 import java.io.FileDescriptor;
 import java.io.FileOutputStream;
+import java.io.IOException;
 import java.io.InputStreamReader;
 import java.io.OutputStreamWriter;
 import java.io.PrintWriter;
@@ -71,7 +72,7 @@ public class ConsoleProcessBridge
         worker.setDaemon( true );
         worker.start();
         // Requests come back to back; answers to callbacks come between them. Gson skips a
-        // leading byte-order mark and, lenient, reads the True and False that C# writes.
+        // leading byte-order mark and, lenient, reads one value after another.
         JsonReader in = new JsonReader( new InputStreamReader( System.in, StandardCharsets.UTF_8 ) );
         in.setLenient( true );
         while( true )
@@ -203,9 +204,9 @@ public class ConsoleProcessBridge
     }
 
     /**
-     * Calls a method of a C# callback object and waits for its answer.
+     * Calls a method of a C# callback object and waits for its answer; an error answer throws.
      */
-    static void callback( String method, Object... params ) throws InterruptedException
+    static void callback( String method, Object... params ) throws InterruptedException, IOException
     {
         JsonObject request = new JsonObject();
         request.addProperty( "jsonrpc", "2.0" );
@@ -218,7 +219,11 @@ public class ConsoleProcessBridge
         }
         request.add( "params", array );
         send( request );
-        ANSWERS.take();
+        JsonObject answer = ANSWERS.take();
+        if( answer.has( "error" ) )
+        {
+            throw new IOException( answer.getAsJsonObject( "error" ).get( "message" ).getAsString() );
+        }
     }
 
     static String stackTrace( Throwable ex )

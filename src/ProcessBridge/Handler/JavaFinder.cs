@@ -43,7 +43,7 @@ namespace sytavel.ProcessBridge.Handler
             {
                 try
                 {
-                    Process process = new Process();
+                    using Process process = new Process();
                     ProcessStartInfo startInfo = process.StartInfo;
                     startInfo.FileName = javaPath;
                     // A small heap keeps the version probe light; only exit code 0 counts as
@@ -53,9 +53,12 @@ namespace sytavel.ProcessBridge.Handler
                     startInfo.RedirectStandardError = true;
                     startInfo.RedirectStandardOutput = true;
                     process.Start();
-                    // After 5000 ms without exit, reading ExitCode throws; the empty catch turns
-                    // that into a rejection.
-                    process.WaitForExit(5000);
+                    // A probe still running after 5000 ms is killed; reading its ExitCode then
+                    // throws, and the empty catch turns that into a rejection.
+                    if (!process.WaitForExit(5000))
+                    {
+                        process.Kill();
+                    }
 
                     if (process.ExitCode == 0)
                     {

@@ -117,9 +117,17 @@ namespace sytavel.ProcessBridge.Handler
         domain.DomainUnload += exitHandler;
       }
 
-      // This is the first request, so it also starts the reader thread. A mismatch throws out of
-      // the constructor and no handler is returned.
-      CheckVersion();
+      // This is the first request, so it also starts the reader thread. A mismatch disposes the
+      // pipes and the process, then throws out of the constructor, and no handler is returned.
+      try
+      {
+        CheckVersion();
+      }
+      catch
+      {
+        Dispose();
+        throw;
+      }
       initialConsole = null;
     }
 
@@ -154,7 +162,7 @@ namespace sytavel.ProcessBridge.Handler
         throw new ProcessException("Process version mismatch, expected: " + expected + ", received: " + actual);
       }
 
-      if (expected.Major != pluginVersion.Major || expected.Minor != pluginVersion.Minor)
+      if (pluginVersion == null || expected.Major != pluginVersion.Major || expected.Minor != pluginVersion.Minor)
       {
         throw new ProcessException("Process version mismatch with plugin " + pluginKey + ", expected: " + expected + ", received: " + pluginVersion);
       }
@@ -224,7 +232,7 @@ namespace sytavel.ProcessBridge.Handler
       return source.Task;
     }
 
-    internal void SendCallbackAnswer(JsonRpcResultValue answer)
+    internal void SendCallbackAnswer(JsonRpcResult answer)
     {
       conn.Send(answer);
     }

@@ -36,14 +36,23 @@ namespace sytavel.ProcessBridge.Handler
 
     /// <summary>
     /// Callbacks run on the thread pool so the reader thread can keep reading. A callback may
-    /// itself issue requests whose replies that same thread must deliver.
+    /// itself issue requests whose replies that same thread must deliver. A callback that throws
+    /// is answered with the error.
     /// </summary>
     private async void HandleCallbackAsync(JsonRpcResult result)
     {
       await Task.Run(() =>
       {
-        object callbackResult = result.EvalCallback();
-        JsonRpcResultValue answer = new JsonRpcResultValue(result, callbackResult);
+        JsonRpcResult answer;
+        try
+        {
+          object callbackResult = result.EvalCallback();
+          answer = new JsonRpcResultValue(result, callbackResult);
+        }
+        catch (Exception ex)
+        {
+          answer = new JsonRpcResultError(result, ex);
+        }
         Bridge.Handler.SendCallbackAnswer(answer);
       });
     }
@@ -92,14 +101,13 @@ namespace sytavel.ProcessBridge.Handler
 
     internal void RegisterTaskCompletionSource(object id, IJsonRpcTaskCompletionSource source)
     {
-      if (fatalError != null)
-      {
-        ExceptionDispatchInfo.Capture(fatalError).Throw();
-      }
-
       id = NormalizeID(id);
       lock (results)
       {
+        if (fatalError != null)
+        {
+          ExceptionDispatchInfo.Capture(fatalError).Throw();
+        }
         results[id] = source;
       }
     }

@@ -487,7 +487,7 @@ namespace sytavel.ProcessBridge.Json
                     {
                         jsonType = JSON_DOUBLE;
                     }
-                    else if( typeInfo.IsSubclassOf( typeof(decimal) ) )
+                    else if( typeof(decimal) == type || typeof(decimal?) == type )
                     {
                         jsonType = JSON_NON_QUOTE;
                     }
@@ -495,7 +495,7 @@ namespace sytavel.ProcessBridge.Json
                     {
                         jsonType = JSON_MAP;
                     }
-                    else if( typeof(ICollection).GetTypeInfo().IsAssignableFrom(typeInfo) )
+                    else if( !typeInfo.IsArray && typeof(ICollection).GetTypeInfo().IsAssignableFrom(typeInfo) )
                     {
                         jsonType = JSON_COLLECTION;
                     }

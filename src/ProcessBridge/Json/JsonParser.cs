@@ -228,10 +228,8 @@ namespace sytavel.ProcessBridge.Json
                         switch (objectType)
                         {
                             case OBJECT_DICTIONARY:
-                                // The resolver may narrow the value type per key; the result is
-                                // stored back, so it also becomes the default for later keys.
-                                valueType = typeResolver.GetMapValueType(key, valueType);
-                                value = ParseValue(valueType);
+                                // The resolver may narrow the value type for this key alone.
+                                value = ParseValue(typeResolver.GetMapValueType(key, valueType));
                                 ((IDictionary)@object)[key] = value;
                                 break;
                             case OBJECT_JSON_RPC_PACKET:
@@ -503,15 +501,17 @@ namespace sytavel.ProcessBridge.Json
                         builder.Append((char)ch);
                         break;
 
-                    // Strings are copied whole so brackets, braces and commas inside them do not
-                    // affect nesting; escape tracks backslashes so \" does not close.
+                    // Strings in either quote are copied whole so brackets, braces and commas inside
+                    // them do not affect nesting; escape tracks backslashes so \" does not close.
+                    case '\'':
                     case '\"':
                         builder.Append((char)ch);
+                        int quote = ch;
                         bool escape = false;
                         while ((ch = Read()) != -1)
                         {
                             builder.Append((char)ch);
-                            if (ch == '"' && !escape)
+                            if (ch == quote && !escape)
                             {
                                 break;
                             }

@@ -58,14 +58,16 @@ namespace sytavel.ProcessBridge.Json
 				case JSON_TYPE_LONG:
 				case JSON_TYPE_SHORT:
 				case JSON_TYPE_BYTE:
-				case JSON_TYPE_BOOLEAN:
 				case JSON_TYPE_UINT:
 				case JSON_TYPE_USHORT:
 				case JSON_TYPE_ULONG:
 				case JSON_TYPE_SBYTE:
-					// Integers and booleans use the invariant culture so output never depends on
+					// Integers and decimals use the invariant culture so output never depends on
 					// the local number format.
 					writer.Write(((IConvertible) obj).ToString(CultureInfo.InvariantCulture));
+					break;
+				case JSON_TYPE_BOOLEAN:
+					writer.Write((bool)obj ? "true" : "false");
 					break;
 				case JSON_TYPE_DOUBLE:
 				case JSON_TYPE_FLOAT:

@@ -48,6 +48,17 @@ namespace sytavel.ProcessBridge.jsonrpc
         }
 
         /// <summary>
+        /// Builds an error reply to a callback, with the message and trace of the exception that the
+        /// callback method threw.
+        /// </summary>
+        internal JsonRpcResult(JsonRpcResult request, Exception ex)
+        {
+            id = request.id;
+            ex = ex.GetBaseException();
+            error = new Dictionary<string, object> { { "code", 0 }, { "message", ex.Message }, { "data", ex.ToString() } };
+        }
+
+        /// <summary>
         /// An empty field list keeps the parser from mapping members by reflection, so all members
         /// are gathered as raw JSON.
         /// </summary>
