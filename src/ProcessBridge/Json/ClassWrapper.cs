@@ -60,7 +60,7 @@ namespace sytavel.ProcessBridge.Json
 
         internal const int JSON_FLOAT = 19; // a float in a JSON with quotes, e.g. "1E450"
 
-        internal const int JSON_DOUBLE = 20; // a float in a JSON with quotes, e.g. "1E450"
+        internal const int JSON_DOUBLE = 20; // a double in a JSON with quotes, e.g. "1E450"
 
         internal const int JSON_CHAR = 21; // a character in a JSON
 

@@ -18,7 +18,7 @@ namespace sytavel.ProcessBridge.Json
 		private const int JSON_TYPE_COLLECTION = 3;
 		private const int JSON_TYPE_MAP = 4;
 		private const int JSON_TYPE_ARRAY = 5;
-		private const int JSON_TYPE_CHARACTER = 6;
+		private const int JSON_TYPE_ENUM = 6;
 		private const int JSON_TYPE_DATE = 8;
 		private const int JSON_TYPE_TIME = 9;
 		private const int JSON_TYPE_BOOLEAN = 10;
@@ -32,7 +32,7 @@ namespace sytavel.ProcessBridge.Json
 		private const int JSON_TYPE_ULONG = 18;
 		private const int JSON_TYPE_FLOAT = 19;
 		private const int JSON_TYPE_DOUBLE = 20;
-		private const int JSON_TYPE_ENUM = 21;
+		private const int JSON_TYPE_CHARACTER = 21;
 		private const int JSON_TYPE_NATIVE_ARRAY = 22;
 
 		private readonly TextWriter writer;
