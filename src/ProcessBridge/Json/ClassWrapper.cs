@@ -176,7 +176,7 @@ namespace sytavel.ProcessBridge.Json
                 else if( type == typeof(void) )
                 {
                     // The void wrapper's Create returns null.
-                    wrapper = new ClassWrapperAnonymousInnerClass( type );
+                    wrapper = new VoidClassWrapper( type );
                 }
                 else
                 {
@@ -586,9 +586,9 @@ namespace sytavel.ProcessBridge.Json
             throw new NotSupportedException();
         }
 
-        private class ClassWrapperAnonymousInnerClass : ClassWrapper
+        private class VoidClassWrapper : ClassWrapper
         {
-            public ClassWrapperAnonymousInnerClass(Type type) : base(type)
+            public VoidClassWrapper(Type type) : base(type)
             {
             }
 
