@@ -52,10 +52,10 @@ namespace sytavel.ProcessBridge.Handler
                 {
                     // Required paths may use either slash and are made native before being joined
                     // to the base directory.
-                    string png = f.Replace('/', Path.DirectorySeparatorChar).Replace('\\', Path.DirectorySeparatorChar);
-                    if (!File.Exists(Path.Combine(bd, png)))
+                    string path = f.Replace('/', Path.DirectorySeparatorChar).Replace('\\', Path.DirectorySeparatorChar);
+                    if (!File.Exists(Path.Combine(bd, path)))
                     {
-                        string msg = png + System.Environment.NewLine + "Required files are:" + System.Environment.NewLine;
+                        string msg = path + System.Environment.NewLine + "Required files are:" + System.Environment.NewLine;
                         foreach (string f2 in requiredFiles)
                         {
                             string p = f2.Replace('/', Path.DirectorySeparatorChar).Replace('\\', Path.DirectorySeparatorChar);
