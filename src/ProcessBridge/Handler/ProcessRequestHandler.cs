@@ -133,7 +133,7 @@ namespace sytavel.ProcessBridge.Handler
 
     private void CheckVersion()
     {
-      IDictionary<string, string> status = Handle<IDictionary<string, string>>("com.inet.processbridge.handler.BridgeCoreApi", "getStatus", Array.Empty<object>());
+      IDictionary<string, string> status = Handle<IDictionary<string, string>>("com.inet.processbridge.handler.BridgeCoreApi", "getStatus");
 
       string version = status["Version"];
       _ = status["ApplicationName"];

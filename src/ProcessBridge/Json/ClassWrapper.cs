@@ -170,8 +170,7 @@ namespace sytavel.ProcessBridge.Json
                     // The constructor of ClassWrapperGeneric is internal, so it is looked up with
                     // non-public binding instead of Activator.
                     Type newType = typeof( ClassWrapperGeneric<> ).MakeGenericType( type.GenericTypeArguments );
-                    Type[] paramTypes = new[] {typeof(Type)};
-                    wrapper = (ClassWrapper) GetConstructor( newType.GetTypeInfo(), paramTypes ).Invoke( new object[] {type} );
+                    wrapper = (ClassWrapper) GetConstructor( newType.GetTypeInfo(), new[] {typeof(Type)} ).Invoke( new object[] {type} );
                 }
                 else if( type == typeof(void) )
                 {

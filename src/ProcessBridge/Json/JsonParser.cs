@@ -207,8 +207,7 @@ namespace sytavel.ProcessBridge.Json
                         // rejected, so empty members never occur.
                         if (first)
                         {
-                            String message = "Unexpected character: " + (char)ch;
-                            throw new JsonException(message);
+                            throw new JsonException("Unexpected character: " + (char)ch);
                         }
                         // Resetting first makes a second consecutive comma fail on the check
                         // above; a trailing comma before the brace is still accepted.
@@ -613,7 +612,7 @@ namespace sytavel.ProcessBridge.Json
                 case JSON_TYPE_BOOLEAN:
                     // Booleans accept true in any case or the digit 1; any other text becomes
                     // false rather than failing.
-                    return Pool(Convert.ToBoolean((value.Equals("true", StringComparison.OrdinalIgnoreCase)) || value.Equals("1")));
+                    return Pool(value.Equals("true", StringComparison.OrdinalIgnoreCase) || value.Equals("1"));
 
                 case JSON_TYPE_DATE:
                     // Dates and time spans travel as raw tick counts, matching what JsonWriter

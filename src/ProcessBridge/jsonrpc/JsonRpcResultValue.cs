@@ -17,11 +17,11 @@ namespace sytavel.ProcessBridge.jsonrpc
         public static FieldInfo[] GetDeclaredFields()
         {
             TypeInfo jrr = typeof(JsonRpcResult).GetTypeInfo();
-            FieldInfo[] ret = new FieldInfo[2];
-            int i = 0;
-            ret[i++] = jrr.DeclaredFields.Single(f => f.Name.Equals("id"));
-            ret[i++] = jrr.DeclaredFields.Single(f => f.Name.Equals("result"));
-            return ret;
+            return new FieldInfo[]
+            {
+                jrr.DeclaredFields.Single(f => f.Name.Equals("id")),
+                jrr.DeclaredFields.Single(f => f.Name.Equals("result"))
+            };
         }
     }
 }
