@@ -256,8 +256,7 @@ namespace sytavel.ProcessBridge.Json
 		}
 
 		/// <summary>
-		/// Returns the lowercase hex digit of the low four bits; 'W' plus 10 gives 'a', so 11 gives
-		/// 'b'.
+		/// Returns the lowercase hex digit of the low four bits, so 11 gives 'b'.
 		/// </summary>
 		private static char hexDigit(int digit)
 		{
@@ -268,7 +267,7 @@ namespace sytavel.ProcessBridge.Json
 			}
 			else
 			{
-				return (char)('W' + digit);
+				return (char)('a' + digit - 10);
 			}
 		}
 	}
